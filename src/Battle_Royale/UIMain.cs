@@ -116,6 +116,11 @@ namespace Battle_Royale
             {
                 SetMusicActive(true);
             };
+
+            buySpecialOfferAds.OnClick += btn => AdsAction();
+            buyMiniSpecialOfferAds.OnClick += btn => AdsAction();
+            closeSpecialOfferAds.OnClick += btn => ShowSpecialOfferAds(false);
+            bgSkipSpecialOfferAds.OnClick += btn => ShowSpecialOfferAds(false);
             
 
             // localization is only assigned at the end of OnSpawn; these listeners run on later

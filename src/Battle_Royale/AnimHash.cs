@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Battle_Royale
+{
+    public static class AnimHash
+    {
+        public static readonly int Lobby_action = Animator.StringToHash("Lobby_action");
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Battle_Royale
+{
+    /// <summary>
+    /// The car's engine sound.
+    /// </summary>
+    public class CarAudio : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Battle_Royale
+{
+    /// <summary>
+    /// Marks a place where a player can spawn.
+    /// </summary>
+    public class PlayerSpawn : MonoBehaviour
+    {
+    }
+}

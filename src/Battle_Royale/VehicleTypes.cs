@@ -1,0 +1,14 @@
+namespace Battle_Royale
+{
+    public enum VehicleType
+    {
+        Car
+    }
+
+    public enum CarDriveType
+    {
+        FrontWheelDrive,
+        RearWheelDrive,
+        FourWheelDrive
+    }
+}

@@ -1,0 +1,14 @@
+namespace Battle_Royale
+{
+    public class Weapon
+    {
+        private ItemData slot;
+
+        public ItemData Slot => slot;
+
+        public void RemoveWeaponFromSlot()
+        {
+            slot = null;
+        }
+    }
+}
