@@ -13,7 +13,7 @@ public static class Program
     public static void Main()
     {
         new GameObject("Boot").AddComponent<Boot>();
-        Player.Frame(1f / 30);
+        Player.Frame(1f / 60);
         Print();
 
         string line;
@@ -60,7 +60,7 @@ public static class Program
                 Console.WriteLine("Nothing active is named " + words[1]);
                 break;
         }
-        Player.Frame(1f / 30);
+        Player.Frame(1f / 60);
     }
 
     private static HashSet<string> shown;
@@ -79,6 +79,8 @@ public static class Program
         shown = now;
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.text != string.Empty))
             Console.WriteLine(Path(text.transform) + ": " + text.text.Replace("\n", " / "));
+        foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
+            Console.WriteLine(Path(field.transform) + ": [" + field.text + "]");
     }
 
     private static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;

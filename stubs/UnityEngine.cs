@@ -300,7 +300,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        public static void Run(float seconds, float step = 1f / 30)
+        public static void Run(float seconds, float step = 1f / 60)
         {
             for (var elapsed = 0f; elapsed < seconds - 1e-4f; elapsed += step)
                 Frame(step);

@@ -30,7 +30,7 @@ public abstract class Game : IDisposable
     protected static void Start()
     {
         new GameObject("Boot").AddComponent<Boot>();
-        Player.Frame(1f / 30);
+        Player.Frame(1f / 60);
     }
 
     /// <summary>Quits and starts again on the same saved preferences.</summary>
@@ -48,7 +48,7 @@ public abstract class Game : IDisposable
         Assert.NotNull(target);
         ExecuteEvents.Execute(target, new PointerEventData(), ExecuteEvents.pointerDownHandler);
         ExecuteEvents.Execute(target, new PointerEventData(), ExecuteEvents.pointerClickHandler);
-        Player.Frame(1f / 30);
+        Player.Frame(1f / 60);
     }
 
     protected static void Type(string name, string text)
