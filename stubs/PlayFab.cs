@@ -25,6 +25,7 @@ namespace PlayFab
 
         private static readonly List<Player> players = new List<Player>();
         private static Player session;
+        private static int lastId;
 
         /// <summary>Empties the title.</summary>
         public static void ForgetAllCredentials()
@@ -51,7 +52,7 @@ namespace PlayFab
                 return;
             }
             if (session == null)
-                players.Add(session = new Player { Id = (players.Count + 1).ToString("X16"), CustomId = request.CustomId });
+                players.Add(session = new Player { Id = (++lastId).ToString("X16"), CustomId = request.CustomId });
             resultCallback(new LoginResult { PlayFabId = session.Id });
         }
 
