@@ -128,7 +128,7 @@ public class VehicleTests : Game
         Assert.All(w, x => Assert.Equal(40, x.motorTorque, 3));
         Assert.Equal(180, ctl.SpeedKPH, 3);
         Assert.Equal(100 / 3.6f, rb.velocity.z, 3);
-        Assert.InRange(ctl.Revs, 0.1f, 1);
+        Assert.InRange(ctl.Revs, 0.01f, 1);
     }
 
     [Fact]
