@@ -4,8 +4,6 @@ namespace Battle_Royale
     {
         private ItemData slot;
 
-        public ItemData Slot => slot;
-
         public void RemoveWeaponFromSlot()
         {
             slot = null;
