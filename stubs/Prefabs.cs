@@ -54,8 +54,8 @@ namespace UnityEngine
             foreach (var child in source.transform.children)
             {
                 var childCopy = Copy(child.gameObject, map);
-                childCopy.asset = false;
                 childCopy.transform.SetParent(copy.transform, false);
+                childCopy.asset = false;
             }
             return copy;
         }
