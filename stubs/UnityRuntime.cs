@@ -155,9 +155,8 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public Vector3 centerOfMass { get; set; }
-        public float mass { get; set; } = 1;
-
-        public void AddForce(Vector3 force) => velocity += force * (Time.deltaTime / mass);
+        /// <summary>Mass is 1: the force's change of velocity over the frame's time.</summary>
+        public void AddForce(Vector3 force) => velocity += force * Time.deltaTime;
     }
 
     public struct WheelHit

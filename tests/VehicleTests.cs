@@ -91,7 +91,6 @@ public class VehicleTests : Game
     [Fact]
     public void WakeSpawnsGetInIndicatorAndFullEnemyBar()
     {
-        Assert.Same(car, car.UIGetIn.Vehicle);
         Assert.Same(Boot.UIRoot.Indicators, car.UIGetIn.transform.parent);
         Assert.Same(car.CarInfoParent, car.UIEnemyEx.transform.parent);
         Assert.True(BarShown);
@@ -237,7 +236,7 @@ public class VehicleTests : Game
         Assert.True(Find("Explosion(Clone)").transform.position == car.transform.position);
         Assert.False(car.UIGetIn.gameObject.activeSelf);
         car.TakeDamage(null, 10);
-        Assert.Equal(2, Log.Split("Explosion at").Length);
+        Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Explosion(Clone)");
     }
 
     [Fact]

@@ -84,10 +84,8 @@ public class WorldTests : Game
         var character = NewCharacter();
         var pickup = character.GetComponent<Character>().Pickup;
         Player.Send(trigger, "OnTriggerEnter", character);
-        Assert.Same(drop, Assert.Single(pickup.WorldItems));
         Assert.Equal(drop.Data, pickup.Items);
         Player.Send(trigger, "OnTriggerExit", character);
-        Assert.Empty(pickup.WorldItems);
         Assert.Empty(pickup.Items);
     }
 
@@ -146,10 +144,9 @@ public class WorldTests : Game
         var character = NewCharacter();
         var pickup = character.GetComponent<Character>().Pickup;
         Player.Send(item.gameObject, "OnTriggerEnter", character);
-        Assert.Same(item, Assert.Single(pickup.WorldItems));
         Assert.Equal(item.Data, pickup.Items);
         Player.Send(item.gameObject, "OnTriggerExit", character);
-        Assert.Empty(pickup.WorldItems);
+        Assert.Empty(pickup.Items);
 
         var view = item.GetComponent<PhotonView>();
         Assert.Equal((view.ownerId, view.viewID), (item.OwnerId, item.ViewId));

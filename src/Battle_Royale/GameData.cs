@@ -34,7 +34,6 @@ namespace Battle_Royale
         {
             GameObject explosion = Object.Instantiate(Resources.Load<GameObject>("Explosion"));
             explosion.transform.position = position;
-            Debug.Log("Explosion at " + position);
         }
     }
 }

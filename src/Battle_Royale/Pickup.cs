@@ -10,7 +10,6 @@ namespace Battle_Royale
         private readonly List<IWorldItem> worldItems = new List<IWorldItem>();
         private readonly List<ItemData> items = new List<ItemData>();
 
-        public List<IWorldItem> WorldItems => worldItems;
         public List<ItemData> Items => items;
 
         public void StepOnWorldItem(IWorldItem item)

@@ -11,8 +11,6 @@ namespace Battle_Royale
 
         private BaseVehicle vehicle;
 
-        public BaseVehicle Vehicle => vehicle;
-
         protected override void OnSpawn()
         {
             btnGetIn.OnClick += OnGetInClick;

@@ -9,9 +9,6 @@ namespace Battle_Royale
 
         public ButtonAdvanced BtnUnpause => btnUnpause;
 
-        /// <summary>
-        /// Puts the player marker at the local character's x/z.
-        /// </summary>
         public void ActiveMap()
         {
             Character character = Boot.NetGame.SelfPlayer.Character;
