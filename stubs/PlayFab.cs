@@ -46,11 +46,6 @@ namespace PlayFab
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
         {
             session = players.FirstOrDefault(p => p.CustomId == request.CustomId);
-            if (session == null && !request.CreateAccount)
-            {
-                Fail(errorCallback, PlayFabErrorCode.AccountNotFound, "User not found");
-                return;
-            }
             if (session == null)
                 players.Add(session = new Player { Id = (++lastId).ToString("X16"), CustomId = request.CustomId });
             resultCallback(new LoginResult { PlayFabId = session.Id });
@@ -77,14 +72,14 @@ namespace PlayFab
         public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback, Action<PlayFabError> errorCallback)
         {
             if (LoggedIn(errorCallback))
-                resultCallback(new GetLeaderboardResult { Leaderboard = Board(request.StatisticName).Skip(request.StartPosition).Take(request.MaxResultsCount ?? 10).ToList() });
+                resultCallback(new GetLeaderboardResult { Leaderboard = Board(request.StatisticName).Skip(request.StartPosition).Take(request.MaxResultsCount).ToList() });
         }
 
         public static void GetLeaderboardAroundPlayer(GetLeaderboardAroundPlayerRequest request, Action<GetLeaderboardAroundPlayerResult> resultCallback, Action<PlayFabError> errorCallback)
         {
             if (!LoggedIn(errorCallback))
                 return;
-            var player = players.FirstOrDefault(p => p.Id == (request.PlayFabId ?? session.Id));
+            var player = players.FirstOrDefault(p => p.Id == request.PlayFabId);
             if (player == null)
             {
                 Fail(errorCallback, PlayFabErrorCode.AccountNotFound, "User not found");
@@ -94,7 +89,7 @@ namespace PlayFab
             var own = board.FindIndex(e => e.PlayFabId == player.Id);
             if (own < 0)
                 board.Add(new PlayerLeaderboardEntry { PlayFabId = player.Id, DisplayName = player.DisplayName, Position = own = board.Count });
-            resultCallback(new GetLeaderboardAroundPlayerResult { Leaderboard = board.Skip(own).Take(request.MaxResultsCount ?? 10).ToList() });
+            resultCallback(new GetLeaderboardAroundPlayerResult { Leaderboard = board.Skip(own).Take(request.MaxResultsCount).ToList() });
         }
 
         public static void ExecuteCloudScript(ExecuteCloudScriptRequest request, Action<ExecuteCloudScriptResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
@@ -121,8 +116,8 @@ namespace PlayFab.ClientModels
     public class UpdateUserTitleDisplayNameResult { public string DisplayName; }
     public class StatisticUpdate { public string StatisticName; public int Value; }
     public class StatisticNameVersion { public string StatisticName; }
-    public class GetLeaderboardRequest { public string StatisticName; public int StartPosition; public int? MaxResultsCount; }
-    public class GetLeaderboardAroundPlayerRequest { public string PlayFabId; public string StatisticName; public int? MaxResultsCount; }
+    public class GetLeaderboardRequest { public string StatisticName; public int StartPosition; public int MaxResultsCount; }
+    public class GetLeaderboardAroundPlayerRequest { public string PlayFabId; public string StatisticName; public int MaxResultsCount; }
     public class PlayerLeaderboardEntry { public string PlayFabId; public string DisplayName; public int Position; public int StatValue; }
     public class GetLeaderboardResult { public List<PlayerLeaderboardEntry> Leaderboard; }
     public class GetLeaderboardAroundPlayerResult { public List<PlayerLeaderboardEntry> Leaderboard; }

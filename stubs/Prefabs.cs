@@ -17,7 +17,7 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0)
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))))
                         yield return f;
         }
 
@@ -121,8 +121,7 @@ namespace UnityEngine
                 fieldName = fieldName.Substring(slash + 1);
             }
             var owner = Owner(root, fieldName, out var field);
-            var elementType = field.FieldType.IsArray ? field.FieldType.GetElementType()
-                : field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
+            var elementType = field.FieldType.IsGenericType ? field.FieldType.GetGenericArguments()[0] : null;
             var type = elementType ?? field.FieldType;
             var child = NewChild(parent, fieldName);
             child.active = type != typeof(GameObject);
@@ -134,13 +133,6 @@ namespace UnityEngine
             var value = Reference(child, type);
             if (elementType == null)
                 field.SetValue(owner, value);
-            else if (field.GetValue(owner) is Array array)
-            {
-                var grown = Array.CreateInstance(elementType, array.Length + 1);
-                array.CopyTo(grown, 0);
-                grown.SetValue(value, array.Length);
-                field.SetValue(owner, grown);
-            }
             else
                 ((IList)field.GetValue(owner)).Add(value);
             return child;

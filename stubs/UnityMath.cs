@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 ClampMagnitude(Vector2 v, float max) => v.magnitude > max ? v * (max / v.magnitude) : v;
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3
@@ -52,8 +51,6 @@ namespace UnityEngine
             var denominator = from.magnitude * to.magnitude;
             return denominator < 1e-10f ? 0 : (float)(Math.Acos(Math.Clamp(Dot(from, to) / denominator, -1, 1)) * Mathf.Rad2Deg);
         }
-
-        public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
     public struct Quaternion

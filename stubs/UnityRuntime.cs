@@ -96,7 +96,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Escape = 27 }
+    public enum KeyCode { Escape = 27 }
 
     public static class Input
     {
@@ -134,7 +134,6 @@ namespace UnityEngine
 
         /// <summary>Also reads a trigger: true once it has been set.</summary>
         public bool GetBool(string name) => parameters.TryGetValue(StringToHash(name), out var v) && (bool)v;
-        public int GetInteger(string name) => parameters.TryGetValue(StringToHash(name), out var v) ? (int)v : 0;
     }
 
     public class AudioSource : Behaviour { }

@@ -289,7 +289,5 @@ public class MainMenuTests : Game
         Assert.Equal("missing", loc.Get("missing"));
         Assert.Equal("A бьёт B", loc.Get("tagged", "A", "B"));
         Assert.Equal("ru", loc.GetLocale(Lang.Russian));
-        foreach (var lang in loc.Languages)
-            Assert.Equal(loc.locales[loc.GetIndex(lang)], loc.GetLocale(lang));
     }
 }

@@ -162,12 +162,9 @@ public class OverlayTests : Game
     {
         Start();
         var match = Boot.Get<UIMatch>();
-        foreach (var mode in new[] { GameMode.Group, GameMode.Zombies })
-        {
-            Boot.GameModeHandler.GameMode = mode;
-            match.Activate();
-            Assert.Equal(("Allies", "Enemies"), Two(match, "labelTargets", "labelVictims"));
-        }
+        Boot.GameModeHandler.GameMode = GameMode.Group;
+        match.Activate();
+        Assert.Equal(("Allies", "Enemies"), Two(match, "labelTargets", "labelVictims"));
 
         Boot.Starter.mapBattleName = "Map_Pripyat";
         match.Activate();

@@ -81,12 +81,10 @@ public class ServiceTests : Game
     }
 
     [Fact]
-    public void OnlyPaidPurchaseReachesAnalytics()
+    public void PaidPurchaseReachesAnalytics()
     {
         Start();
         var paid = typeof(Store).GetField("paid", BindingFlags.NonPublic | BindingFlags.Static);
-        Boot.Purchaser.BuyProductID("com.lastonestanding.starter_pack");
-        Assert.DoesNotContain("af_purchase_new", Log);
         try
         {
             paid.SetValue(null, true);

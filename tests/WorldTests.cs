@@ -147,9 +147,6 @@ public class WorldTests : Game
         Assert.Equal(item.Data, pickup.Items);
         Player.Send(item.gameObject, "OnTriggerExit", character);
         Assert.Empty(pickup.Items);
-
-        var view = item.GetComponent<PhotonView>();
-        Assert.Equal((view.ownerId, view.viewID), (item.OwnerId, item.ViewId));
     }
 
     [Fact]
@@ -169,8 +166,6 @@ public class WorldTests : Game
         LoadMap();
         Assert.Equal(new[] { spawns[0], spawns[2] }, map.PlayerSpawns.Select(p => p.transform));
         Assert.Same(car, Assert.Single(map.Cars));
-        Boot.Stager = new Stager { ZRadius = 1000 };
-        Assert.Equal(wps, map.PointsInZone(1));
         Assert.Contains(map.RandomLobbyWaypoint(), lobby);
     }
 

@@ -27,7 +27,7 @@ namespace Battle_Royale
 
         public string GetEmodji(int id)
         {
-            return emodji[Mathf.Clamp(id, 0, emodji.Count - 1)];
+            return emodji[id];
         }
 
         public void SpawnExplosion(Vector3 position, Vector3 normal)

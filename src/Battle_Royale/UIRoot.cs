@@ -9,13 +9,6 @@ namespace Battle_Royale
     {
         [SerializeField] private Transform indicators;
 
-        private UIMain main;
-        private UIMenuMoney money;
-        private UIDaily daily;
-        private UIMessageBox messageBox;
-        private UIMenuBack back;
-        private UIMenuHack hack;
-        private UIMatch match;
         private UISkins skins;
         private UIEmodji emodji;
         private UIMessageFreeCash messageFreeCash;
@@ -31,13 +24,13 @@ namespace Battle_Royale
 
         protected override void OnSpawn()
         {
-            main = Boot.Spawn<UIMain>(transform);
-            money = Boot.Spawn<UIMenuMoney>(transform);
-            daily = Hidden(Boot.Spawn<UIDaily>(transform));
-            messageBox = Boot.Spawn<UIMessageBox>(transform);
-            back = Hidden(Boot.Spawn<UIMenuBack>(transform));
-            hack = Hidden(Boot.Spawn<UIMenuHack>(transform));
-            match = Hidden(Boot.Spawn<UIMatch>(transform));
+            Boot.Spawn<UIMain>(transform);
+            Boot.Spawn<UIMenuMoney>(transform);
+            Hidden(Boot.Spawn<UIDaily>(transform));
+            Boot.Spawn<UIMessageBox>(transform);
+            Hidden(Boot.Spawn<UIMenuBack>(transform));
+            Hidden(Boot.Spawn<UIMenuHack>(transform));
+            Hidden(Boot.Spawn<UIMatch>(transform));
             skins = Hidden(Boot.Spawn<UISkins>(transform));
             emodji = Hidden(Boot.Spawn<UIEmodji>(transform));
             messageFreeCash = Hidden(Boot.Spawn<UIMessageFreeCash>(transform));
