@@ -59,6 +59,7 @@ public class VehicleTests : Game
         Set(c, "m_MaximumSteerAngle", 30f);
         Set(c, "m_FullTorqueOverAllWheels", 400f);
         Set(c, "m_Topspeed", 100f);
+        Set(c, "m_Downforce", 0f); // no ground under the stand-in body to take it
         Set(v, "getOutPos", outPos.transform);
         Set(v, "_carInfoParent", Child(go, "info").transform);
         go.SetActive(true);
@@ -79,6 +80,12 @@ public class VehicleTests : Game
     {
         rb.velocity = velocity;
         ExecuteEvents.Execute(Boot.UIRoot.Stick.gameObject, new PointerEventData { position = new Vector2(x, y) }, ExecuteEvents.dragHandler);
+        Player.Run(0.1f);
+    }
+
+    void Release()
+    {
+        ExecuteEvents.Execute(Boot.UIRoot.Stick.gameObject, new PointerEventData(), ExecuteEvents.endDragHandler);
     }
 
     void Hit(Component target) =>
@@ -125,9 +132,37 @@ public class VehicleTests : Game
         Drag(30, 40, new Vector3(0, 0, 50));
         Assert.Equal("9 9 0 0", string.Join(" ", w.Select(x => x.steerAngle)));
         Assert.All(w, x => Assert.Equal(40, x.motorTorque, 3));
-        Assert.Equal(180, ctl.SpeedKPH, 3);
         Assert.Equal(100 / 3.6f, rb.velocity.z, 3);
-        Assert.InRange(ctl.Revs, 0.01f, 1);
+    }
+
+    [Fact]
+    public void HeldStickKeepsTopSpeedAndRevsFollowSpeed()
+    {
+        Click("btnGetIn");
+        Drag(0, 100, new Vector3(0, 0, 50));
+        Player.Run(1);
+        Assert.Equal(100, ctl.SpeedKPH, 3);
+        Assert.InRange(ctl.Revs, 0.95f, 1);
+        rb.velocity = Vector3.zero;
+        Player.Run(1);
+        Assert.Equal(0, ctl.SpeedKPH);
+        Assert.InRange(ctl.Revs, 0, 0.05f);
+    }
+
+    [Fact]
+    public void StoppedCarHitsNobodyWithOrWithoutDriver()
+    {
+        var other = Char(2, 0);
+        Click("btnGetIn");
+        Drag(0, 100, Vector3.forward * 10);
+        Release();
+        rb.velocity = Vector3.zero;
+        Player.Run(0.1f);
+        Hit(other);
+        Drag(0, 100, Vector3.forward * 10);
+        Click("btnGetIn");
+        Hit(other);
+        Assert.Equal(100, other.Health);
     }
 
     [Fact]

@@ -181,6 +181,7 @@ namespace Battle_Royale
         {
             m_Rigidbody.velocity = Vector3.zero;
             m_Rigidbody.angularVelocity = Vector3.zero;
+            currentKPH = 0;
         }
 
 		// Use this for initialization

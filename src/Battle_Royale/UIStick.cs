@@ -5,7 +5,8 @@ using UnityEngine.EventSystems;
 namespace Battle_Royale
 {
     /// <summary>
-    /// Virtual stick: the drag's offset from the stick's centre, over the radius, up to length 1.
+    /// Virtual stick: the drag's offset from the stick's centre, over the radius, up to length 1,
+    /// reported once a frame while the stick is shown.
     /// </summary>
     public class UIStick : BaseUI, IDragHandler, IEndDragHandler
     {
@@ -28,6 +29,10 @@ namespace Battle_Royale
         private void SetInput(Vector2 val)
         {
             Input = Vector2.ClampMagnitude(val, 1f);
+        }
+
+        private void Update()
+        {
             if (StickChanged != null)
                 StickChanged(this, EventArgs.Empty);
         }
