@@ -17,7 +17,7 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                    if (f.IsPublic || f.IsDefined(typeof(SerializeField)))
                         yield return f;
         }
 
