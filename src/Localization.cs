@@ -60,6 +60,7 @@ public class Localization : BaseObj
         conformity.Add(SystemLanguage.Japanese, PseudoLanguage.Japanese);
         conformity.Add(SystemLanguage.Korean, PseudoLanguage.Korean);
         conformity.Add(SystemLanguage.ChineseTraditional, PseudoLanguage.ChineseTW);
+        conformity.Add(SystemLanguage.ChineseSimplified, PseudoLanguage.ChineseCN);
     }
 
     public void Init()

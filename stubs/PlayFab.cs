@@ -101,8 +101,8 @@ namespace PlayFab
                 Fail(errorCallback, PlayFabErrorCode.CloudScriptNotFound, "Cloud script not found: " + request.FunctionName);
                 return;
             }
-            var statistic = (string)request.FunctionParameter;
-            session.Statistics[statistic] = (session.Statistics.TryGetValue(statistic, out var value) ? value : 0) + 1;
+            foreach (var update in (List<StatisticUpdate>)request.FunctionParameter)
+                session.Statistics[update.StatisticName] = (session.Statistics.TryGetValue(update.StatisticName, out var value) ? value : 0) + update.Value;
             resultCallback(new ExecuteCloudScriptResult { FunctionName = request.FunctionName });
         }
     }

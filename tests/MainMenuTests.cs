@@ -268,6 +268,11 @@ public class MainMenuTests : Game
             CultureInfo.CurrentUICulture = new CultureInfo("ru-RU");
             Restart();
             Assert.Equal(Lang.Russian, Boot.Localization.CurrentLang);
+
+            PlayerPrefs.DeleteAll();
+            CultureInfo.CurrentUICulture = new CultureInfo("zh-CN");
+            Restart();
+            Assert.Equal(Lang.ChineseCN, Boot.Localization.CurrentLang);
         }
         finally
         {

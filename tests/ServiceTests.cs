@@ -17,7 +17,7 @@ public class ServiceTests : Game
         PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = id, CreateAccount = true }, r => { }, null);
         PlayFabClientAPI.UpdateUserTitleDisplayName(new UpdateUserTitleDisplayNameRequest { DisplayName = name }, r => { }, null);
         foreach (var stat in stats)
-            board.UpdatePlayerStatistics(0, stat);
+            board.UpdatePlayerStatistics(1, stat);
     }
 
     private static string Rows(LeaderboardData[] rows) =>
@@ -38,9 +38,9 @@ public class ServiceTests : Game
 
         Assert.Equal(2, raised);
         Assert.Equal("1:Ann:2 2:Bob:1", Rows(board.GetDataWins().ToArray()));
-        Assert.Equal("1:Bob:3 2::2 3:Ann:1", Rows(board.GetDataKills().ToArray()));
+        Assert.Equal("1::10 2:Bob:3 3:Ann:1", Rows(board.GetDataKills().ToArray()));
         var own = new[] { board.GetCurrentUserDataWins(), board.GetCurrentUserDataKills() };
-        Assert.Equal("3::0 2::2", Rows(own));
+        Assert.Equal("3::0 1::10", Rows(own));
         Assert.All(own, r => Assert.Equal(Boot.PlayFabClient.PlayFabClientId, r.id));
     }
 

@@ -180,7 +180,7 @@ public class VehicleTests : Game
     }
 
     [Fact]
-    public void StickIgnoredForOthersDriverAndDeadCarTiltStops()
+    public void StickIgnoredForOthersDriverAndDeadCarTiltCutsDrive()
     {
         car.photonView.RPC("RpcCarSetChar", PhotonTargets.All, Char(2, 0).ViewId);
         Drag(100, 0, Vector3.zero);
@@ -188,12 +188,13 @@ public class VehicleTests : Game
         car.RpcCarLeaveChar();
         Click("btnGetIn");
         car.transform.rotation = Quaternion.Euler(20, 0, 0);
-        Drag(100, 0, Vector3.forward);
-        Assert.Equal(30, w[0].steerAngle);
-        Assert.True(rb.velocity == Vector3.zero);
+        Drag(60, 80, Vector3.forward);
+        Assert.Equal(18, w[0].steerAngle, 3);
+        Assert.Equal(0, w[0].motorTorque);
+        Assert.True(rb.velocity == Vector3.forward);
         car.photonView.RPC("RpcDeath", PhotonTargets.All, -1);
         Drag(-100, 0, Vector3.zero);
-        Assert.Equal(30, w[0].steerAngle);
+        Assert.Equal(18, w[0].steerAngle, 3);
     }
 
     [Fact]

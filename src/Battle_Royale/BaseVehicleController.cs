@@ -118,6 +118,12 @@ namespace Battle_Royale
 				}
 			}
 
+			float angle = Vector3.Angle(Vector3.up, transform.up);
+			if (angle > 10)
+			{
+				accel = 0;
+			}
+
 			steering = Mathf.Clamp(steering, -1, 1);
 			accelInput = Mathf.Clamp(accel, 0, 1);
 			footbrake = -1 * Mathf.Clamp(footbrake, -1, 0);
@@ -152,12 +158,6 @@ namespace Battle_Royale
 
 			AddDownForce();
 			TractionControl();
-			float angle = Vector3.Angle(Vector3.up, transform.up);
-			if (angle > 10)
-			{
-				accel = 0;
-				m_Rigidbody.velocity = Vector3.zero;
-			}
 		}
 
 		#endregion

@@ -33,7 +33,7 @@ namespace Battle_Royale
         #region Statistics		
 
         /// <summary>
-        /// Runs the UpdateStatistics cloud script with only the statistic name as its parameter.
+        /// Runs the UpdateStatistics cloud script with the statistic's name and value as its parameter.
         /// Errors are logged; success is ignored.
         /// </summary>
         public void UpdatePlayerStatistics(int val, string statisticName)
@@ -46,7 +46,7 @@ namespace Battle_Royale
             var exerciseRequest = new ExecuteCloudScriptRequest()
             {
                 FunctionName = "UpdateStatistics",
-                FunctionParameter = statisticName,
+                FunctionParameter = list,
             };
 
             PlayFabClientAPI.ExecuteCloudScript(

@@ -89,7 +89,7 @@ namespace Battle_Royale
             SetMatch(string.Empty);
 
             localization = Boot.Localization;
-            localization.OnLanguageChanged += InitLocalization;
+            localization.OnLanguageChanged += OnShow;
 
             battleRingTimerText.text = string.Empty;
             battleRingTimerImage.fillAmount = 1f;

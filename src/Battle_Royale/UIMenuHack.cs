@@ -18,7 +18,8 @@ namespace Battle_Royale
 
         public void StartHack(bool isSuccess, float time, System.Action animationDone)
         {
-           // Only the coroutine started last is kept, so ResetHack can stop only that one.
+           // A hack still running is stopped first, without its callback.
+           ResetHack();
            _current = StartCoroutine(ProcessHack(isSuccess, time, animationDone));
         }
 

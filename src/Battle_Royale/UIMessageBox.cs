@@ -29,6 +29,7 @@ namespace Battle_Royale
         {
             localization = Boot.Localization;
             localization.OnLanguageChanged += InitLocalization;
+            InitLocalization();
 
             btnYes.OnClick += BtnYes_OnClick;
             btnNo.OnClick += BtnNo_OnClick;
