@@ -81,11 +81,11 @@ namespace Battle_Royale
             // Reset runs before the callback, so the overlay is cleared when the caller takes
             // over.
             Reset();
+            // Cleared before the callback, so a hack the callback starts keeps its handle.
+            _current = null;
 
             if (animationDone != null)
                 animationDone();
-
-            _current = null;
         }
 
         /// <summary>
