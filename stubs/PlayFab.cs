@@ -115,7 +115,6 @@ namespace PlayFab.ClientModels
     public class UpdateUserTitleDisplayNameRequest { public string DisplayName; }
     public class UpdateUserTitleDisplayNameResult { public string DisplayName; }
     public class StatisticUpdate { public string StatisticName; public int Value; }
-    public class StatisticNameVersion { public string StatisticName; }
     public class GetLeaderboardRequest { public string StatisticName; public int StartPosition; public int MaxResultsCount; }
     public class GetLeaderboardAroundPlayerRequest { public string PlayFabId; public string StatisticName; public int MaxResultsCount; }
     public class PlayerLeaderboardEntry { public string PlayFabId; public string DisplayName; public int Position; public int StatValue; }

@@ -43,14 +43,14 @@ namespace Battle_Royale
                 new StatisticUpdate() { StatisticName = statisticName, Value = val },
             };
 
-            var exerciseRequest = new ExecuteCloudScriptRequest()
+            var cloudScriptRequest = new ExecuteCloudScriptRequest()
             {
                 FunctionName = "UpdateStatistics",
                 FunctionParameter = list,
             };
 
             PlayFabClientAPI.ExecuteCloudScript(
-                exerciseRequest,
+                cloudScriptRequest,
                 (result) => { },
                 (error) => { if (error != null) Debug.Log(error.ErrorMessage); },
             null, null);
@@ -64,9 +64,6 @@ namespace Battle_Royale
             // Results are appended in the callback, so the list is cleared first to avoid
             // duplicate rows on repeated queries. If the request fails, the list stays empty.
             _dataWins.Clear();
-
-            StatisticNameVersion statisticName = new StatisticNameVersion();
-            statisticName.StatisticName = StatisticsNameWinners;
 
             GetLeaderboardRequest request = new GetLeaderboardRequest
             {
@@ -88,9 +85,6 @@ namespace Battle_Royale
         public void QueryPlayersStatisticsKills(int position)
         {
             _dataKills.Clear();
-
-            StatisticNameVersion statisticName = new StatisticNameVersion();
-            statisticName.StatisticName = StatisticsNameKills;
 
             GetLeaderboardRequest request = new GetLeaderboardRequest
             {
