@@ -94,14 +94,14 @@ namespace Battle_Royale
         public Transform XZClosestPoint(Vector3 pos)
         {
             Transform result = _botWaypoints[0];
-            float velocity = float.MaxValue;
+            float minDist = float.MaxValue;
             foreach (Transform t in _botWaypoints)
             {
-                float newVelocity = Utils.PlaneDistSquared(t.position, pos);
-                if (newVelocity < velocity)
+                float dist = Utils.PlaneDistSquared(t.position, pos);
+                if (dist < minDist)
                 {
                     result = t;
-                    velocity = newVelocity;
+                    minDist = dist;
                 }
             }
 
@@ -115,7 +115,7 @@ namespace Battle_Royale
         public Transform GetBotLandingPoint(Vector3 pos)
         {
             Transform result = _botWaypoints[0];
-            float velocity = float.MaxValue;
+            float minDist = float.MaxValue;
             int resultIndex = -1;
 
             for (var i = 0; i < _botWaypoints.Count; i++)
@@ -123,11 +123,11 @@ namespace Battle_Royale
                 var t = _botWaypoints[i];
                 if (_occupiedPoints[i])
                     continue;
-                float newVelocity = Utils.PlaneDistSquared(t.position, pos);
-                if (newVelocity < velocity)
+                float dist = Utils.PlaneDistSquared(t.position, pos);
+                if (dist < minDist)
                 {
                     result = t;
-                    velocity = newVelocity;
+                    minDist = dist;
                     resultIndex = i;
                 }
             }

@@ -27,7 +27,7 @@ namespace Battle_Royale
 
         public bool MapPressed { get; private set; }
 
-        private bool map = false;
+        private bool mapClicked = false;
 
         private UIMiniMap miniMap;
         private UIMiniMap miniMapPripyat;
@@ -96,12 +96,12 @@ namespace Battle_Royale
         }
 
         /// <summary>
-        /// The click is latched in map for UpdateInput, and the matching minimap toggles its
+        /// The click is latched in mapClicked for UpdateInput, and the matching minimap toggles its
         /// visibility on each click.
         /// </summary>
         private void OnMapBtnClick(ButtonAdvanced btn)
         {
-            map = true;
+            mapClicked = true;
             // Only "Map_Battle" uses the standard minimap; any other map name uses the Pripyat
             // one.
             if(Boot.Starter.mapBattleName == "Map_Battle")
@@ -167,11 +167,11 @@ namespace Battle_Royale
         /// </summary>
         public void UpdateInput()
         {
-            MapPressed = map;
-            map = false;
+            MapPressed = mapClicked;
+            mapClicked = false;
         }
 
-        public void SetStateTimer(bool stste)
+        public void SetStateTimer(bool state)
         {
         }
 
