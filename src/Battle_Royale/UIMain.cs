@@ -155,13 +155,13 @@ namespace Battle_Royale
                     // An invalid final entry reverts to the last valid nick. If that is empty
                     // after stripping, "UNAMMED" is used, so this branch never stores an empty
                     // nick.
-                    var temp = beforeNick.Replace(" ", string.Empty);
+                    var fallbackNick = beforeNick.Replace(" ", string.Empty);
 
-                    if (temp == string.Empty)
-                        temp = "UNAMMED";
+                    if (fallbackNick == string.Empty)
+                        fallbackNick = "UNAMMED";
 
-                    profile.nick = temp;
-                    inputNick.text = temp;
+                    profile.nick = fallbackNick;
+                    inputNick.text = fallbackNick;
                 }
                 else
                 {

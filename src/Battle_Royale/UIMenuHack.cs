@@ -33,7 +33,7 @@ namespace Battle_Royale
 
         }
 
-        private IEnumerator ProcessHack(bool isSuccess, float _time, System.Action animationDone)
+        private IEnumerator ProcessHack(bool isSuccess, float duration, System.Action animationDone)
         {
             if (_animatorFail != null)
             {
@@ -45,17 +45,17 @@ namespace Battle_Royale
                 _animatorProcess.enabled = true;
             }
 
-            float time = Time.time;
-            float dt = 0;
-            while(dt < 1)
+            float startTime = Time.time;
+            float fraction = 0;
+            while(fraction < 1)
 			{
-                // Fraction of time elapsed: with _time 4 and 2 seconds gone, dt is 0.5. On the
-                // last frame it can pass 1, and fillAmount clamps that to 1.
-                dt = (Time.time - time) / _time ;
+                // Fraction of time elapsed: with duration 4 and 2 seconds gone, fraction is 0.5.
+                // On the last frame it can pass 1, and fillAmount clamps that to 1.
+                fraction = (Time.time - startTime) / duration ;
 
                 if(_progress != null)
 				{
-                    _progress.fillAmount = dt;
+                    _progress.fillAmount = fraction;
 				}
 
                 yield return null;

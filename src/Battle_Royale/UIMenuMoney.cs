@@ -75,14 +75,14 @@ namespace Battle_Royale
         /// </summary>
         private IEnumerator RewardRoutine(int reward, int step, float timeStep)
         {
-            int temp = 0;
+            int added = 0;
             // The balance is read once, so the count-up starts from the value at the start.
             int money = (int)Boot.Data.Profile.money;
 
-            while (temp < reward)
+            while (added < reward)
             {
-                temp += step;
-                textMoney.text = str.S(money + temp).ToString();
+                added += step;
+                textMoney.text = str.S(money + added).ToString();
                 yield return new WaitForSeconds(timeStep);
             }
 
