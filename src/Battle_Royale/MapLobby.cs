@@ -65,7 +65,7 @@ namespace Battle_Royale
             _lb_object.SetMain_Person(skin.View);
             // Re-initialized on each skin change so that the hand path and Animator are read from
             // the current view.
-            _lb_object.GetComponent<LobbyObjectEventController>().Init();
+            _lb_object.Init();
         }
         #endregion
         protected override void OnUnload()

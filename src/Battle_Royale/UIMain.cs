@@ -91,7 +91,7 @@ namespace Battle_Royale
 
             // UpdateRadios reads profile, so the direct call below has to come after profile is
             // assigned.
-            Boot.Data.OnRadiosChanged +=new ProfileHandler(UpdateRadios);
+            Boot.Data.OnRadiosChanged += UpdateRadios;
             
             
             profile = Boot.Data.Profile;

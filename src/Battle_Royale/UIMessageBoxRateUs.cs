@@ -71,11 +71,10 @@ namespace Battle_Royale
         /// Hides the box and clears both callbacks. It runs the chosen callback, then unsubscribes
         /// and destroys this object.
         /// </summary>
-        private void HandleClick(System.Action active)
+        private void HandleClick(System.Action callback)
         {
             Deactivate();
 
-            System.Action callback = active;
             yesCB = null;
             noCB = null;
 
